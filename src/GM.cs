@@ -29,6 +29,11 @@ public class GM : MonoBehaviour
     [Space(20)] public Animator P1_Shakedown;
     public Animator P2_Shakedown;
 
+    void Start()
+    {
+        Setup();
+    }
+
     public void Setup()
     {
         currentRound = 1;

@@ -560,6 +560,7 @@ public class PlayerScript : MonoBehaviour
         // is already full.
         numOfDeaths++;
         _GM.NextRound();
+        manager.EndRound();
         StopAllCoroutines();
         
     }
