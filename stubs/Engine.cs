@@ -30,7 +30,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame of 0.02 s × timeScale with these keys held, in Unity's order: Start, FixedUpdate
-        /// and the physics step, Update, the coroutines, LateUpdate, then a pending scene load.
+        /// and the physics step, Update, the coroutines, LateUpdate, then a pending scene load, whose
+        /// behaviours are started at once so that no command reaches them unstarted.
         /// </summary>
         public static void Frame(params KeyCode[] _held)
         {
@@ -38,11 +39,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = 0.02f * Time.timeScale;
             time += Time.deltaTime;
-            foreach (MonoBehaviour _behaviour in Behaviours().Where(_b => !_b.started))
-            {
-                _behaviour.started = true;
-                Send(_behaviour, "Start");
-            }
+            StartNew();
             if (Time.timeScale > 0)
             {
                 Broadcast("FixedUpdate");
@@ -67,6 +64,7 @@ namespace UnityEngine
                 scene = pendingScene;
                 pendingScene = null;
                 builders[scene]();
+                StartNew();
             }
         }
 
@@ -95,6 +93,15 @@ namespace UnityEngine
                 _coroutine.done = true;
             else
                 _coroutine.resumeAt = _coroutine.routine.Current is WaitForSeconds _wait ? time + _wait.seconds : 0;
+        }
+
+        static void StartNew()
+        {
+            foreach (MonoBehaviour _behaviour in Behaviours().Where(_b => !_b.started))
+            {
+                _behaviour.started = true;
+                Send(_behaviour, "Start");
+            }
         }
 
         static bool Live(MonoBehaviour _behaviour) => _behaviour.enabled && _behaviour.gameObject.activeInHierarchy;
