@@ -50,6 +50,7 @@ namespace UnityEngine
                 }
             }
             Broadcast("Update");
+            // A little slack, so that a wait of 0.3 s ends after 15 frames of 0.02 s despite rounding.
             foreach (Coroutine _coroutine in coroutines.ToArray())
             {
                 if (!_coroutine.done && _coroutine.frame < frame && time + 1e-4 >= _coroutine.resumeAt)
