@@ -37,8 +37,8 @@ public static class Scenes
         gm.roundCount = new GameObject("roundCount").AddComponent<TextMeshProUGUI>();
         gm.coyoteEffect = 0.15f;
         gm.impulseForce = 4;
-        gm.P1_Spawn = Place(new GameObject("P1_Spawn"), null, -3, 0);
-        gm.P2_Spawn = Place(new GameObject("P2_Spawn"), null, 3, 0);
+        gm.P1_Spawn = Place(new GameObject("P1_Spawn"), null, -3);
+        gm.P2_Spawn = Place(new GameObject("P2_Spawn"), null, 3);
         gm.P1_Health = new GameObject("P1_Health").AddComponent<Slider>();
         gm.P2_Health = new GameObject("P2_Health").AddComponent<Slider>();
         gm.P1_Health.value = gm.P2_Health.value = 1;
@@ -107,7 +107,7 @@ public static class Scenes
         colliders[_key + ".head"].isTrigger = true;
         _player.head.gameObject.tag = "Head";
 
-        GameObject _antlers = Place(new GameObject("Antlers"), _root.transform, -0.45f, 0).gameObject;
+        GameObject _antlers = Place(new GameObject("Antlers"), _root.transform, -0.45f).gameObject;
         _player.antlerCollider = _antlers.AddComponent<CapsuleCollider2D>();
         _player.antlerCollider.isTrigger = true;
         _antlers.AddComponent<AntlerDetection>()._player = _player;
@@ -120,19 +120,19 @@ public static class Scenes
         _player.topLegs = new[] { Part(_root, "topLegLeft", -0.1f), Part(_root, "topLegRight", -0.1f) };
         _player.wingLeft = Part(_root, "wingLeft", 0.1f);
         _player.wingRight = Part(_root, "wingRight", 0.1f);
-        _player.grabPoint = Place(new GameObject("GrabPoint"), _root.transform, -0.7f, 0);
+        _player.grabPoint = Place(new GameObject("GrabPoint"), _root.transform, -0.7f);
         return _player;
     }
 
     static SpriteRenderer Part(GameObject _parent, string _name, float _x)
     {
-        return Place(new GameObject(_name), _parent.transform, _x, 0).gameObject.AddComponent<SpriteRenderer>();
+        return Place(new GameObject(_name), _parent.transform, _x).gameObject.AddComponent<SpriteRenderer>();
     }
 
-    static Transform Place(GameObject _object, Transform _parent, float _x, float _y)
+    static Transform Place(GameObject _object, Transform _parent, float _x)
     {
         _object.transform.parent = _parent;
-        _object.transform.localPosition = new Vector3(_x, _y, 0);
+        _object.transform.localPosition = new Vector3(_x, 0, 0);
         return _object.transform;
     }
 

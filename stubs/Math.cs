@@ -174,14 +174,12 @@ namespace UnityEngine
         public float r;
         public float g;
         public float b;
-        public float a;
 
-        public Color(float _r, float _g, float _b, float _a = 1)
+        public Color(float _r, float _g, float _b)
         {
             r = _r;
             g = _g;
             b = _b;
-            a = _a;
         }
 
         public static Color yellow => new Color(1, 0.92f, 0.016f);
