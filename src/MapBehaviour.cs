@@ -11,13 +11,12 @@ public class MapBehaviour : MonoBehaviour
     public GM _GM;
 
     /// <summary>
-    /// True while a grace timer runs, so a second body exit does not start another timer. It is
-    /// shared by both players.
+    /// The players whose grace timer runs, so a second body exit does not start another timer.
     /// </summary>
-    bool _bool;
+    HashSet<PlayerScript> _coyotePlayers = new HashSet<PlayerScript>();
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.tag == "Body" && !_bool)
+        if (collision.tag == "Body" && !_coyotePlayers.Contains(collision.GetComponentInParent<PlayerScript>()))
         {
             PlayerScript _player = collision.GetComponentInParent<PlayerScript>();
             // A held player has its colliders disabled, so its exit is not a fall.
@@ -52,14 +51,14 @@ public class MapBehaviour : MonoBehaviour
     /// </summary>
     private IEnumerator CoyoteEffect(PlayerScript _player)
     {
-        _bool = true;
+        _coyotePlayers.Add(_player);
         float coyoteTime = _GM.coyoteEffect;
 
         while (coyoteTime > 0)
         {
             if (_player.isGrounded)
             {
-                _bool = false;
+                _coyotePlayers.Remove(_player);
                 yield break;
             }
             else
@@ -70,12 +69,12 @@ public class MapBehaviour : MonoBehaviour
             yield return null;
         }
 
-        _bool = false;
+        _coyotePlayers.Remove(_player);
         _player.StartCoroutine(_player.Fell());
     }
 
     /// <summary>
-    /// Re-entering marks the player grounded, which ends any running grace timer and clears the
+    /// Re-entering marks the player grounded, which ends its running grace timer and clears its
     /// guard.
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collision)
@@ -83,7 +82,7 @@ public class MapBehaviour : MonoBehaviour
         if (collision.tag == "Body")
         {
             collision.GetComponentInParent<PlayerScript>().isGrounded = true;
-            _bool = false;
+            _coyotePlayers.Remove(collision.GetComponentInParent<PlayerScript>());
         }
     }
 }

@@ -225,6 +225,10 @@ public class GameTests
         Assert.Equal("Ronda 2 de 3", Scenes.gm.roundCount.text);
         Assert.True(Scenes.manager.upgradesPanel.activeSelf);
         Assert.Equal(1, Points.p1_points_available);
+        // Both leaving within the grace time fall, each on its own timer.
+        Run("button start", "exit p1.body map", "exit p2.body map", "wait 60");
+        Assert.Equal(2, P1.numOfDeaths);
+        Assert.Equal(1, P2.numOfDeaths);
     }
 
     [Fact]
