@@ -442,9 +442,9 @@ public class PlayerScript : MonoBehaviour
 
         // Child rigidbodies are switched off too, or they would keep simulating under the moving
         // parent.
-        foreach (Rigidbody2D da in GetComponentsInChildren<Rigidbody2D>())
+        foreach (Rigidbody2D _rb in GetComponentsInChildren<Rigidbody2D>())
         {
-            da.simulated = false;
+            _rb.simulated = false;
         }
 
         anim.SetBool("Moving", true);
@@ -498,9 +498,9 @@ public class PlayerScript : MonoBehaviour
             _c.enabled = true;
         }
         rb.simulated = true;
-        foreach (Rigidbody2D da in GetComponentsInChildren<Rigidbody2D>())
+        foreach (Rigidbody2D _rb in GetComponentsInChildren<Rigidbody2D>())
         {
-            da.simulated = true;
+            _rb.simulated = true;
         }
 
         transform.SetParent(null);
@@ -545,9 +545,9 @@ public class PlayerScript : MonoBehaviour
             _c.enabled = true;
         }
         rb.simulated = true;
-        foreach (Rigidbody2D da in GetComponentsInChildren<Rigidbody2D>())
+        foreach (Rigidbody2D _rb in GetComponentsInChildren<Rigidbody2D>())
         {
-            da.simulated = true;
+            _rb.simulated = true;
         }
 
         felling = false;
