@@ -102,7 +102,7 @@ public class PlayerScript : MonoBehaviour
     Animator anim;
     Coroutine _regen;
 
-    bool felling = false;
+    bool falling = false;
 
     public Manager manager;
     #endregion
@@ -514,16 +514,16 @@ public class PlayerScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Guarded by felling so that a fall started twice, from the coyote timer and a throw, only
+    /// Guarded by falling so that a fall started twice, from the coyote timer and a throw, only
     /// counts once.
     /// </summary>
     public IEnumerator Fell()
     {
-        if (felling)
+        if (falling)
             yield break;
 
         canMove = false;
-        felling = true;
+        falling = true;
 
         Debug.Log(PlayerNum + " fell!");
         anim.SetTrigger("Fell");
@@ -550,7 +550,7 @@ public class PlayerScript : MonoBehaviour
             _rb.simulated = true;
         }
 
-        felling = false;
+        falling = false;
         canMove = true;
         stamina = max_stamina;
 
