@@ -223,7 +223,7 @@ public class PlayerScript : MonoBehaviour
 
 
         // Agility 3 gives speed 2 + 3 × 0.33 = 2.99.
-        speed = 2f + (agility * 0.33f);
+        speed = 2f + agility * 0.33f;
         // Endurance 3 gives a maximum stamina of 9. The current stamina is not raised here.
         max_stamina = 6 + endurance;
 
